@@ -66,6 +66,7 @@ public static class Phone
 
     public static string Shot(string file) => Run(() =>
     {
+        AvaloniaHeadlessPlatform.ForceRenderTimerTick();
         Screen.CaptureRenderedFrame()!.Save(file);
         return file;
     });
