@@ -27,6 +27,8 @@ public class MainActivity : Activity
     /// </summary>
     public static Activity? CurrentActivity { get; private set; }
 
+    private AvaloniaView? _avaloniaView;
+
     // Appends auth diagnostics to a local log file.
     private static void LogAuth(string message)
     {
@@ -100,7 +102,7 @@ public class MainActivity : Activity
             // The lifetime is created by reflection because the type is looked up by name at run
             // time; if it were absent, the branch above lists every type in the assembly instead
             // of failing to compile.
-            var lifetime = System.Activator.CreateInstance(slType)!;
+            var lifetime = Avalonia.Application.Current?.ApplicationLifetime ?? System.Activator.CreateInstance(slType)!;
             errors.AppendLine("Step 2: SingleViewLifetime created OK");
 
             // Step 2b: Diagnostic — inspect MainView type and XAML compilation
@@ -147,8 +149,9 @@ public class MainActivity : Activity
 
             try
             {
+                // Avalonia is set up once a process; a relaunch reuses it.
                 // Software rendering is forced, so no GPU surface is used for drawing.
-                AppBuilder.Configure<global::App.App>()
+                if (Avalonia.Application.Current == null) AppBuilder.Configure<global::App.App>()
                     .UseAndroid()
                     .WithInterFont()
                     .With(new AndroidPlatformOptions
@@ -179,7 +182,7 @@ public class MainActivity : Activity
             errors.AppendLine($"Step 6: MainView = {(mainView == null ? "NULL" : mainView.GetType().FullName)}");
 
             errors.AppendLine("Step 7: Creating AvaloniaView...");
-            var avaloniaView = new AvaloniaView(this);
+            var avaloniaView = _avaloniaView = new AvaloniaView(this);
             errors.AppendLine("Step 8: AvaloniaView created OK");
 
             if (mainView != null)
@@ -282,6 +285,8 @@ public class MainActivity : Activity
         if (App.Services.AuthService.ParentActivityOrWindowFunc != null && CurrentActivity == null)
             App.Services.AuthService.ParentActivityOrWindowFunc = null;
         LogAuth("MainActivity.OnDestroy");
+        // Frees the MainView for a relaunch.
+        _avaloniaView?.Content = null;
         base.OnDestroy();
     }
 

@@ -18,7 +18,7 @@ public static class Phone
 {
     static readonly BlockingCollection<Action> mainThread = new();
     static readonly List<Activity> activities = new();
-    static Assembly? app;
+    static Type? launcher;
     internal static (Activity Opener, int RequestCode, string Page)? browser;
 
     internal static readonly string Storage = Directory.CreateTempSubdirectory("phone-").FullName;
@@ -30,13 +30,15 @@ public static class Phone
 
     public static Activity Launch(Type activityType) => Run(() =>
     {
-        app ??= activityType.Assembly;
+        launcher ??= activityType;
         var activity = (Activity)Activator.CreateInstance(activityType)!;
         activities.Add(activity);
         activity.OnCreate(null);
         activity.OnResume();
         return activity;
     });
+
+    public static Activity Relaunch() => Launch(launcher!);
 
     public static void Destroy() => Run(() =>
     {
@@ -93,7 +95,7 @@ public static class Phone
         }
         var redirectUri = System.Web.HttpUtility.ParseQueryString(new Uri(page).Query)["redirect_uri"];
         var redirect = new Uri($"{redirectUri}?account={Uri.EscapeDataString(user)}");
-        if (!app!.GetTypes().SelectMany(type => type.GetCustomAttributes<IntentFilterAttribute>())
+        if (!launcher!.Assembly.GetTypes().SelectMany(type => type.GetCustomAttributes<IntentFilterAttribute>())
                 .Any(filter => filter.DataScheme == redirect.Scheme && filter.DataHost == redirect.Host))
             return "no activity of the app opens " + redirectUri;
         opener.OnActivityResult(requestCode, Result.Ok, new Intent(Intent.ActionView) { DataString = redirect.OriginalString });

@@ -10,15 +10,14 @@ public class AppTests
     static AppTests() => Started = Phone.Launch(typeof(MainActivity));
 
     [Fact]
-    public void StartShowsMainViewAndASecondStartShowsTheReport()
+    public void StartShowsMainViewAndSoDoesARelaunch()
     {
         Assert.Contains("Sign in", Phone.Text());
         Assert.Contains("Step 10", File.ReadAllText(Path.Combine(Started.FilesDir!.AbsolutePath, "startup.log")));
 
-        Phone.Launch(typeof(MainActivity));
-        Assert.Contains("Step 4: SetupWithLifetime FAILED", Phone.Text());
         Phone.Destroy();
-        Assert.Same(Started, MainActivity.CurrentActivity);
+        Phone.Launch(typeof(MainActivity));
+        Assert.Contains("Sign in", Phone.Text());
     }
 
     [Fact]
