@@ -4,5 +4,5 @@ namespace UniversalApp.DeviceServices;
 
 public static class DeviceServicesRegistration
 {
-    public static void Register() => DeviceServiceLocator.Nfc = new PluginNfcService();
+    public static void Register() => DeviceServiceLocator.Nfc ??= new PluginNfcService();
 }
