@@ -77,7 +77,7 @@ public class MainActivity : Activity
         App.Services.AuthService.RedirectUriOverride = App.Services.B2CConstants.AndroidRedirectUri;
 
         // Give MSAL the current Activity as parent for interactive sign-in.
-        App.Services.AuthService.ParentActivityOrWindowFunc = () => CurrentActivity ?? (object)this;
+        App.Services.AuthService.ParentActivityOrWindowFunc = () => CurrentActivity ?? this;
         LogAuth("MainActivity.OnCreate: CurrentActivity=" + (CurrentActivity?.GetType().FullName ?? "NULL"));
 
         // The builder collects a step-by-step trace that becomes the on-screen report on any
@@ -230,7 +230,7 @@ public class MainActivity : Activity
         // is made current again.
         CurrentActivity = this;
         // Re-arm the parent hook so sign-in always uses the current Activity.
-        App.Services.AuthService.ParentActivityOrWindowFunc = () => CurrentActivity ?? (object)this;
+        App.Services.AuthService.ParentActivityOrWindowFunc = () => CurrentActivity ?? this;
         LogAuth("MainActivity.OnResume: CurrentActivity=" + (CurrentActivity?.GetType().FullName ?? "NULL"));
         // Resuming the plugin lets it listen for tags while this activity is in the foreground.
         try { Plugin.NFC.CrossNFC.OnResume(); } catch { }
