@@ -116,9 +116,9 @@ public class MainActivity : Activity
             errors.AppendLine($"  Static methods ({staticMethods.Length}):");
             foreach (var m in staticMethods)
                 errors.AppendLine($"    {m.Name}({string.Join(", ", System.Array.ConvertAll(m.GetParameters(), p => p.ParameterType.Name))})");
-            var popMethod = mainViewType.GetMethod("!XamlIlPopulate",
+            var populateMethod = mainViewType.GetMethod("!XamlIlPopulate",
                 System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic);
-            errors.AppendLine($"  !XamlIlPopulate: {(popMethod != null ? "FOUND" : "NOT FOUND")}");
+            errors.AppendLine($"  !XamlIlPopulate: {(populateMethod != null ? "FOUND" : "NOT FOUND")}");
             var nestedTypes = mainViewType.GetNestedTypes(
                 System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
             errors.AppendLine($"  Nested types ({nestedTypes.Length}):");
@@ -131,11 +131,11 @@ public class MainActivity : Activity
             // Also check the compiled XAML loader type in the same assembly
             try
             {
-                var compiledAssembly = mainViewType.Assembly.GetType("CompiledAvaloniaXaml.!XamlLoader");
-                errors.AppendLine($"  CompiledAvaloniaXaml.!XamlLoader: {(compiledAssembly != null ? "FOUND" : "NOT FOUND")}");
-                if (compiledAssembly != null)
+                var xamlLoaderType = mainViewType.Assembly.GetType("CompiledAvaloniaXaml.!XamlLoader");
+                errors.AppendLine($"  CompiledAvaloniaXaml.!XamlLoader: {(xamlLoaderType != null ? "FOUND" : "NOT FOUND")}");
+                if (xamlLoaderType != null)
                 {
-                    foreach (var m in compiledAssembly.GetMethods(
+                    foreach (var m in xamlLoaderType.GetMethods(
                         System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic))
                         errors.AppendLine($"    {m.Name}({string.Join(", ", System.Array.ConvertAll(m.GetParameters(), p => p.ParameterType.Name))})");
                 }
